@@ -42,11 +42,10 @@ public class Cámara : MonoBehaviour
             // Amplitude fades linearly to zero. With intensidad 3 and tiempo 0.25, the gain is 1.5
             // after 0.125 s.
             shake.m_AmplitudeGain = Mathf.Lerp(intensidadinicial, 0, 1 - (tiempomove / timetotal));
-            if (Input.GetKeyDown(KeyCode.Escape))
-            {
-                Application.Quit();
-            }
-
+        }
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            Application.Quit();
         }
     }
 

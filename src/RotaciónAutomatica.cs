@@ -51,7 +51,7 @@ public class RotaciónAutomatica : MonoBehaviour
     void Start()
     {
         IMG.color = color;
-        IMG2.color = color;
+        IMG2.color = color2;
         PantallaMuerte.SetActive(false);
     }
 
@@ -64,7 +64,7 @@ public class RotaciónAutomatica : MonoBehaviour
         yield return new WaitForEndOfFrame();
         sonidoReproducidoRecientemente = true;
         PantallaMuerte.SetActive(true);
-        StartCoroutine(MuertePantalla());
+        Cámara.instance.StartCoroutine(MuertePantalla());
         Destroy(Interferencia);
         gameObject.SetActive(false);
     }
@@ -210,6 +210,7 @@ public class RotaciónAutomatica : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
         Interferencia.Play();
+        sonidoInterferenciaActiva = true;
     }
 
     /// <summary>
