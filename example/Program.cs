@@ -19,14 +19,7 @@ while (!Escena.salir && (linea = Console.ReadLine()) != null)
         continue;
     }
     float segundos = partes.Length > 1 ? float.Parse(partes[1], CultureInfo.InvariantCulture) : 0;
-    if (partes[0] == "wait")
-    {
-        escena.Correr(segundos);
-    }
-    else
-    {
-        escena.Correr(segundos, Enum.Parse<KeyCode>(partes[0]));
-    }
+    escena.Correr(segundos, partes[0] == "wait" ? new KeyCode[0] : new[] { Enum.Parse<KeyCode>(partes[0]) });
     Console.WriteLine(escena.Estado());
 }
 
@@ -135,6 +128,7 @@ public class Escenario
     public void Correr(float segundos, params KeyCode[] teclas)
     {
         float fin = Time.time + segundos;
+        Escena.Soltar();
         do
         {
             Fotograma(teclas);

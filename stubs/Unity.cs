@@ -91,36 +91,25 @@ namespace UnityEngine
         public Vector3 localScale = new Vector3(1, 1, 1);
         public Vector3 eulerAngles { get; private set; }
 
+        // Keeps the angles within 0..360.
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
-            eulerAngles = new Vector3(Grados(eulerAngles.x + xAngle), Grados(eulerAngles.y + yAngle), Grados(eulerAngles.z + zAngle));
+            eulerAngles = new Vector3((eulerAngles.x + xAngle + 360) % 360, (eulerAngles.y + yAngle + 360) % 360, (eulerAngles.z + zAngle + 360) % 360);
         }
-
-        // Keeps an angle within 0..360.
-        private static float Grados(float angulo) => (angulo % 360 + 360) % 360;
     }
 
     public struct Vector2
     {
         public float x, y;
 
-        public Vector2(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-        }
+        public Vector2(float x, float y) => (this.x, this.y) = (x, y);
     }
 
     public struct Vector3
     {
         public float x, y, z;
 
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
+        public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -130,13 +119,7 @@ namespace UnityEngine
     {
         public float r, g, b, a;
 
-        public Color(float r, float g, float b, float a)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
+        public Color(float r, float g, float b, float a) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
     }
 
     public static class Mathf
@@ -187,8 +170,8 @@ namespace UnityEngine
             return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, datos = new float[lengthSamples * channels] };
         }
 
-        public void GetData(float[] data, int offsetSamples) => Array.Copy(datos, offsetSamples * channels, data, 0, Math.Min(data.Length, datos.Length - offsetSamples * channels));
-        public void SetData(float[] data, int offsetSamples) => Array.Copy(data, 0, datos, offsetSamples * channels, Math.Min(data.Length, datos.Length - offsetSamples * channels));
+        public void GetData(float[] data, int offsetSamples) => Array.Copy(datos, offsetSamples * channels, data, 0, data.Length);
+        public void SetData(float[] data, int offsetSamples) => data.CopyTo(datos, offsetSamples * channels);
     }
 
     // Stands in for the sound device: each play prints one line.
@@ -214,11 +197,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) => segundos = seconds;
     }
 
-    /// <summary>
-    /// Not Unity's own: the engine's loop. Nueva clears the scene; Fotograma runs one frame with the
-    /// given keys held: Awake then Start of new behaviours, Update of the active ones, then the
-    /// routines whose wait is over and, last, those waiting for the end of the frame.
-    /// </summary>
+    // Not Unity's own: the engine's loop, for the example.
     public static class Escena
     {
         internal class Rutina
@@ -244,6 +223,10 @@ namespace UnityEngine
             salir = false;
         }
 
+        // Lets go of every key, so that the next frame's keys go down.
+        public static void Soltar() => Input.sostenidas = new KeyCode[0];
+
+        // One frame with the given keys held: Awake and Start of new behaviours, Update of the active ones.
         public static void Fotograma(params KeyCode[] teclas)
         {
             List<MonoBehaviour> iniciar = nuevos.ToList();
@@ -268,15 +251,15 @@ namespace UnityEngine
                     }
                 }
             }
-            // The small margin absorbs the rounding of the summed frame times.
-            foreach (Rutina rutina in rutinas.Where(r => !r.finDeFotograma && Time.time >= r.hasta - 1e-4f).ToList())
-            {
-                if (rutinas.Remove(rutina))
-                {
-                    Seguir(rutina);
-                }
-            }
-            foreach (Rutina rutina in rutinas.Where(r => r.finDeFotograma).ToList())
+            // Then the routines whose wait is over (the margin absorbs the rounding of the summed frame
+            // times), last those waiting for the end of the frame.
+            Reanudar(r => !r.finDeFotograma && Time.time >= r.hasta - 1e-4f);
+            Reanudar(r => r.finDeFotograma);
+        }
+
+        private static void Reanudar(Func<Rutina, bool> cuales)
+        {
+            foreach (Rutina rutina in rutinas.Where(cuales).ToList())
             {
                 if (rutinas.Remove(rutina))
                 {
@@ -285,8 +268,7 @@ namespace UnityEngine
             }
         }
 
-        // Runs a routine up to its next yield and keeps it while it waits, unless it has ended or
-        // its object was deactivated meanwhile.
+        // Runs a routine up to its next yield; it waits there unless it ended or its object was deactivated.
         internal static void Seguir(Rutina rutina)
         {
             if (rutina.pasos.MoveNext() && rutina.dueño.gameObject.activeSelf)
