@@ -113,25 +113,20 @@ public class Escenario
     // The zone is an arc 40° wide centred on Zona's angle.
     public bool Dentro => Math.Abs((Puntero.transform.eulerAngles.z - Zona.transform.eulerAngles.z + 540) % 360 - 180) <= 20;
 
-    // The pointer is told when it enters or leaves the zone, before the frame's Update.
-    public void Fotograma(params KeyCode[] teclas)
-    {
-        if (dentro != Dentro)
-        {
-            dentro = !dentro;
-            Puntero.SendMessage(dentro ? "OnTriggerEnter2D" : "OnTriggerExit2D", Zona.GetComponent<Collider2D>());
-        }
-        Escena.Fotograma(teclas);
-    }
-
     // The keys go down in the first frame and stay held for the given game seconds (one frame at 0).
+    // Before each frame's Update, the pointer is told when it enters or leaves the zone.
     public void Correr(float segundos, params KeyCode[] teclas)
     {
         float fin = Time.time + segundos;
         Escena.Soltar();
         do
         {
-            Fotograma(teclas);
+            if (dentro != Dentro)
+            {
+                dentro = !dentro;
+                Puntero.SendMessage(dentro ? "OnTriggerEnter2D" : "OnTriggerExit2D", Zona.GetComponent<Collider2D>());
+            }
+            Escena.Fotograma(teclas);
         }
         while (Time.time < fin - 1e-4f && !Escena.salir);
     }
