@@ -149,7 +149,10 @@ public class RotaciónAutomatica : MonoBehaviour
             color2.a = Mathf.Clamp01(color2.a);
             Interferencia.volume -= incrementotrnsp * 0.5f;
 
-            StartCoroutine(Vibrar());
+            if (!Vibrando)
+            {
+                StartCoroutine(Vibrar());
+            }
             IMG2.color = color2;
         }
 
