@@ -176,7 +176,7 @@ public class RotaciónAutomatica : MonoBehaviour
             // is non-zero.
             if (sonidoInterferenciaActiva == false && Interferencia.volume!=0)
             {
-                StartCoroutine(IntereferenciaSonidos());
+                StartCoroutine(InterferenciaSonidos());
             }
 
             color.a += incrementoTransparencia;
@@ -209,7 +209,7 @@ public class RotaciónAutomatica : MonoBehaviour
         }
     }
 
-    private IEnumerator IntereferenciaSonidos()
+    private IEnumerator InterferenciaSonidos()
     {
         yield return new WaitForEndOfFrame();
         Interferencia.Play();
