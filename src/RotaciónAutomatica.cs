@@ -59,7 +59,7 @@ public class RotaciónAutomatica : MonoBehaviour
     /// Waits for the end of the frame, then shows the death screen and starts its fade. It also
     /// removes the static source and deactivates this pointer.
     /// </summary>
-    private IEnumerator ResetSonidoReproducido()
+    private IEnumerator ActivarPantallaMuerte()
     {
         yield return new WaitForEndOfFrame();
         sonidoReproducidoRecientemente = true;
@@ -99,7 +99,7 @@ public class RotaciónAutomatica : MonoBehaviour
         {
             Panel.PlayOneShot(Dead);
             Panel.volume = 1;
-            StartCoroutine(ResetSonidoReproducido());
+            StartCoroutine(ActivarPantallaMuerte());
         }
 
         if (Input.GetKeyDown(KeyCode.Space))
