@@ -231,9 +231,9 @@ public class RotaciónAutomatica : MonoBehaviour
             float RangoX = UnityEngine.Random.Range(-vibracionRango, vibracionRango);
             float RangoY = UnityEngine.Random.Range(-vibracionRango, vibracionRango);
 
-            Vector3 Vibrar = new Vector3(RangoX, RangoY, 0);
+            Vector3 desplazamiento = new Vector3(RangoX, RangoY, 0);
 
-            IMG.transform.position = posicionInicialVibracion + Vibrar;
+            IMG.transform.position = posicionInicialVibracion + desplazamiento;
 
             yield return new WaitForSeconds(0.1f);
         }
